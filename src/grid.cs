@@ -33,9 +33,8 @@ namespace Nest.Components.Grid
 
             if (obj is Coordinates c)
             {
-                // The two axis results are summed, so (1,0) against (0,1) gives 1 + -1 = 0 and
-                // reports equal even though Equals says otherwise.
-                return X.CompareTo(c.X) + Y.CompareTo(c.Y);
+                // X decides the order, and Y only where X ties, so (1,0) sorts after (0,1).
+                return X != c.X ? X.CompareTo(c.X) : Y.CompareTo(c.Y);
             }
             // Any non-Coordinates object is treated as smaller than this instance.
             return 1;

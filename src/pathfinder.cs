@@ -233,9 +233,8 @@ namespace Nest.Components.Grid
         {
             if (!HasPathInCache(from, to)) return null;
             var key = $"{from.Coordinates}{to.Coordinates}";
-            // The cached list itself is returned, so a caller editing it changes what later
-            // lookups get.
-            return pathCache[key];
+            // A copy is returned, so a caller editing it never changes what later lookups get.
+            return pathCache[key].ToList();
         }
 
         /// <summary>

@@ -155,9 +155,9 @@ namespace Nest.Components.Grid
         /// <returns>A new instance of <see cref="TileData"/></returns>
         public static implicit operator TileData(Tile tile)
         {
-            // TileId is not set here, so it keeps its default of 0.
             return new TileData
             {
+                TileId = tile.Id,
                 Coordinates = tile.Coordinates.Value
             };
         }
