@@ -204,8 +204,8 @@ namespace Nest.Components.Grid
         /// <param name="path">The path from the start tile up untilr reaching the end tile.</param>
         public static void AddPathToCache(Tile from, Tile to, List<Tile> path)
         {
-            // The key holds only the two endpoints. A cached path is reused whatever navigation
-            // check, heuristic or limits are later passed.
+            // The key holds only the two endpoints. GetPath checks a cached path against its own
+            // navigation check, diagonals and path size before reusing it.
             var key = $"{from.Coordinates}{to.Coordinates}";
             if (pathCache.ContainsKey(key))
                 pathCache[key] = path.ToList();
@@ -258,11 +258,13 @@ namespace Nest.Components.Grid
         /// <param name="includeDiagonals">Whether to allow the pathfinding algorithm to search for diagonal tiles as well.</param>
         public static List<Tile> GetPath(Tile from, Tile to, int maxSearches = 400, Func<Tile, Tile, bool> navigationCheck = null, Func<Tile, Tile, double> heuristic = null, bool includeDiagonals = true, int maxPathSize = 10, bool ignoreCost = false)
         {
-            // The cache is consulted before any search, so the optional arguments have no effect
-            // once a pair is cached.
+            // The cache is consulted before any search. A cached path is reused only if it keeps
+            // to this call's navigation check, diagonals and path size; otherwise a new search runs.
             if(HasPathInCache(from, to))
             {
-                return GetCachePath(from, to);
+                var cached = GetCachePath(from, to);
+                if (cached.Count <= maxPathSize && cached.Zip(cached.Skip(1), (a, b) => (navigationCheck?.Invoke(a, b) ?? true) && (includeDiagonals || a.Neighbours.Contains(b))).All(ok => ok))
+                    return cached;
             }
 
             var pathNode = new Node(from, to, new Tile[] { }, navigationCheck, heuristic);

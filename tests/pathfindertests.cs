@@ -27,6 +27,7 @@ namespace Nest.Components.Grid.Tests
         {
             Assert.Equal("(0,0)(1,0)(2,0)(3,0)", Walk(Pathfinder.GetPath(T(0, 0), T(3, 0), includeDiagonals: false)));
             Assert.Equal("(0,0)(1,1)(2,2)(3,3)", Walk(Pathfinder.GetPath(T(0, 0), T(3, 3))));
+            Assert.Equal(7, Pathfinder.GetPath(T(0, 0), T(3, 3), includeDiagonals: false).Count);
             Pathfinder.ClearPathCache();
             // A heuristic that shuns row 0 sends the path through row 1.
             var path = Pathfinder.GetPath(T(0, 0), T(3, 0), includeDiagonals: false,
@@ -45,6 +46,9 @@ namespace Nest.Components.Grid.Tests
             Assert.Null(Pathfinder.GetPath(from, to, maxSearches: 3));
             Assert.False(Pathfinder.HasPathInCache(from, to));
             Assert.Equal(5, Pathfinder.GetPath(from, to).Count);
+            // A cached path is not handed to a call whose check or limits it breaks.
+            Assert.Null(Pathfinder.GetPath(from, to, navigationCheck: (a, b) => b.Coordinates.Value.X != 2));
+            Assert.Null(Pathfinder.GetPath(from, to, maxPathSize: 4));
         }
 
         [Fact]
