@@ -72,7 +72,7 @@ namespace Nest.Components.Grid
             /// Rethrows the given exception.
             /// </summary>
             /// <param name="e">The exception to throw.</param>
-            public static void test<T>(Exception e) where T : NestObject, new()
+            public static void Rethrow<T>(Exception e) where T : NestObject, new()
             {
                 throw e;
             }
