@@ -82,18 +82,16 @@ namespace Nest.Components.Grid
             /// </summary>
             public double CalculateCost(bool ignoreCost = false)
             {
-                var target = TargetTile;
-                var cost = 0.0;
                 // The base cost is the Manhattan distance scaled by 2500. For example, 3 steps
                 // away gives 7500.
-                cost = GetHamiltonianDistance(CurrentTile.Coordinates.Value, target.Coordinates.Value) * 2500;
+                double cost = GetHamiltonianDistance(CurrentTile.Coordinates.Value, TargetTile.Coordinates.Value) * 2500;
                 // With ignoreCost, only the scaled distance is used. The heuristic and the
                 // per-tile values are skipped.
                 if (ignoreCost) return cost;
                 if (Heuristic != null)
                 {
                     // A heuristic replaces the scaled distance entirely; it is not added to it.
-                    cost = Heuristic(CurrentTile, target);
+                    cost = Heuristic(CurrentTile, TargetTile);
                 }
                 Path.ForEach(p =>
                 {
