@@ -195,7 +195,7 @@ namespace Nest.Components.Grid
         private static readonly IDictionary<string, List<Tile>> pathCache = new Dictionary<string, List<Tile>>();
 
         /// <summary>
-        /// Adds a path to the pathfinding cval.
+        /// Adds a path to the pathfinding cache.
         /// </summary>
         /// <param name="from">The tile where the path starts.</param>
         /// <param name="to">The tile where the path ends.</param>
